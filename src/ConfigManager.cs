@@ -62,7 +62,7 @@ namespace TordaTia
                         if (line[1] == "reset")
                             currentConfig.defaultPath = "";
                         else
-                            currentConfig.defaultPath = line[1] + "\\";
+                            currentConfig.defaultPath = line[1] + Path.DirectorySeparatorChar;
                     }
                     else if (line[0] == "alpha")
                     {
