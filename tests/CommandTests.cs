@@ -43,7 +43,7 @@ namespace TordaTia.Tests
             }
         }
 
-        string File(string name)
+        string InFolder(string name)
         {
             return Path.Combine(folder, name);
         }
@@ -53,7 +53,7 @@ namespace TordaTia.Tests
         {
             Run("encrypt.note", "first line", "second: line!", "/finish", "x", "7");
 
-            Assert.True(System.IO.File.Exists(File("note.crypt")));
+            Assert.True(File.Exists(InFolder("note.crypt")));
             string output = Run("decrypt.note.7", "decrypt.note.8", "decrypt.missing.7", "decrypt.note", "decrypt.note.x");
             Assert.Contains("first line\nsecond: line!\n", output);
             Assert.Contains("ehqrs4khmd\nrdbnm*|4khmd~\n", output);
@@ -77,7 +77,7 @@ namespace TordaTia.Tests
         {
             string reversed = @"?/.>utsrq<,"":|TSRQ;}][{+=zyxwvponmlkjihgfed*&^%MLKJ$#@!~`ZYXWVUPON321IHG876FEDCcba_-)(BA95 40\'";   // the default, backwards
             Run("alpha.create.rnd.true", "Random", "alpha.create.back.false", "Backwards", "too short", reversed);
-            Assert.True(System.IO.File.Exists(File("rnd.alpha")));
+            Assert.True(File.Exists(InFolder("rnd.alpha")));
 
             string random = Run("alpha.load.rnd", "E-string", "Hello World", "/finish", "5");
             Assert.Contains("Random Alphabet file found and loaded", random);
@@ -97,16 +97,16 @@ namespace TordaTia.Tests
         [Fact]
         public void FilesAreRewrittenInPlaceAndBack()
         {
-            System.IO.File.WriteAllText(File("doc.txt"), "alpha one\nline two\n");
+            File.WriteAllText(InFolder("doc.txt"), "alpha one\nline two\n");
 
             Run("E-file.doc>txt.12", "yes");
-            Assert.Equal("I{;yIC}]v\n{z]vC9R}\n", System.IO.File.ReadAllText(File("doc.txt")));
+            Assert.Equal("I{;yIC}]v\n{z]vC9R}\n", File.ReadAllText(InFolder("doc.txt")));
 
             Run("D-file.doc>txt.12", "no");
-            Assert.Equal("I{;yIC}]v\n{z]vC9R}\n", System.IO.File.ReadAllText(File("doc.txt")));
+            Assert.Equal("I{;yIC}]v\n{z]vC9R}\n", File.ReadAllText(InFolder("doc.txt")));
 
             string output = Run("D-file.doc>txt.12", "yes", "E-file.doc.12", "E-file.none>txt.12", "yes", "D-file.doc>txt.k");
-            Assert.Equal("alpha one\nline two\n", System.IO.File.ReadAllText(File("doc.txt")));
+            Assert.Equal("alpha one\nline two\n", File.ReadAllText(InFolder("doc.txt")));
             Assert.Contains("has been successfully decrypted", output);
             Assert.Contains("Incorrect Arguments: E-file.path.key", output);
             Assert.Contains("File not found", output);
@@ -119,17 +119,17 @@ namespace TordaTia.Tests
             using (Bitmap picture = new Bitmap(3, 2))
             {
                 picture.SetPixel(2, 1, Color.FromArgb(255, 200, 40, 90));
-                picture.Save(File("pic.png"), System.Drawing.Imaging.ImageFormat.Png);
+                picture.Save(InFolder("pic.png"), System.Drawing.Imaging.ImageFormat.Png);
             }
 
             Run("E-image.pic>png.sealed.4", "Holiday", "no");
-            Assert.True(System.IO.File.Exists(File("sealed.crypt")));
+            Assert.True(File.Exists(InFolder("sealed.crypt")));
 
             string output = Run("D-image.sealed.back.3", "no", "D-image.sealed.back.4", "no", "", "encrypt.text", "a", "/finish", "1", "D-image.text.other.1", "no");
             Assert.Contains("Unusable Byte Array", output);
             Assert.Contains("Holiday Image at: sealed  has been successfully decrypted", output);
             Assert.Contains("is not an image", output);
-            using (Bitmap back = new Bitmap(File("back.png")))
+            using (Bitmap back = new Bitmap(InFolder("back.png")))
             {
                 Assert.Equal(new Size(3, 2), back.Size);
                 Assert.Equal(Color.FromArgb(255, 200, 40, 90).ToArgb(), back.GetPixel(2, 1).ToArgb());
@@ -151,11 +151,11 @@ namespace TordaTia.Tests
         [Fact]
         public void ConfigKeepsTheDefaultPathAndAlphabetForTheNextStart()
         {
-            Directory.CreateDirectory(File("vault"));
+            Directory.CreateDirectory(InFolder("vault"));
             string set = Run("config", "help", "defaultpath.vault", "exit", "encrypt.inside", "a secret", "/finish", "9", "decrypt.inside.9",
                 "alpha.create.rnd.true", "Vaulted", "config", "alpha.rnd", "alpha.missing", "other", "exit");
-            Assert.True(System.IO.File.Exists(File(Path.Combine("vault", "inside.crypt"))));
-            Assert.True(System.IO.File.Exists(File(Path.Combine("vault", "rnd.alpha"))));
+            Assert.True(File.Exists(InFolder(Path.Combine("vault", "inside.crypt"))));
+            Assert.True(File.Exists(InFolder(Path.Combine("vault", "rnd.alpha"))));
             Assert.Contains("a secret\n", set);
             Assert.Contains("defaultpath.path/reset", set);
             Assert.Contains("File does not exist", set);
@@ -166,7 +166,7 @@ namespace TordaTia.Tests
             Assert.Contains("Default Path:    vault" + Path.DirectorySeparatorChar + "\nDefault Alphabet:    Vaulted\n", next);
             Assert.DoesNotContain(DefaultHello, next.Substring(0, next.IndexOf("Default Path:")));
             Assert.Contains(DefaultHello + "\n", next);
-            Assert.True(System.IO.File.Exists(File("outside.crypt")));
+            Assert.True(File.Exists(InFolder("outside.crypt")));
         }
     }
 }
