@@ -10,7 +10,7 @@ namespace TordaTia
         {
             FileInfo file = new FileInfo("config.EV");
             if (File.Exists("config.EV"))
-                file.Attributes &= FileAttributes.Hidden;
+                file.Attributes &= ~FileAttributes.Hidden;
 
             BinaryFormatter formatter = new BinaryFormatter();
             FileStream stream = File.Open("config.EV", FileMode.OpenOrCreate);
@@ -25,7 +25,7 @@ namespace TordaTia
             if (File.Exists("config.EV"))
             {
                 FileInfo file = new FileInfo("config.EV");
-                file.Attributes &= FileAttributes.Hidden;
+                file.Attributes &= ~FileAttributes.Hidden;
 
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Binder = new AllowedTypesBinder();

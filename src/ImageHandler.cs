@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Drawing;
 
@@ -71,8 +72,9 @@ namespace TordaTia
                 {
                    file = (Image)formatter.Deserialize(stream);
                 }
-                catch(InvalidCastException)
+                catch(Exception e) when (e is InvalidCastException || e is SerializationException)
                 {
+                    stream.Close();
                     Console.WriteLine("The encrypted file that you are trying to decrypt is not an image. Please select a valid image file!");
                     Console.ReadKey();
                     return;

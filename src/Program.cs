@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
@@ -211,7 +212,7 @@ namespace TordaTia
                         Console.ReadKey();
                     }
                 }
-                catch(IndexOutOfRangeException)
+                catch(Exception e) when (e is IndexOutOfRangeException || e is FormatException)
                 {
                     if (flags[0] == "encrypt")
                         Console.WriteLine("Incorrect Arguments: encrypt.path");
@@ -242,12 +243,14 @@ namespace TordaTia
             Console.Clear();
             Console.WriteLine("Are you sure that you want to modify the contents of this file? (yes/no)");
             string yesNo = Console.ReadLine();
-            if (yesNo.ToLower() == "no")
+            if (yesNo.ToLower() != "yes")
                 return;
             if (File.Exists(config.defaultPath + filePath))
             {
               while (key > 95)
                     key -= 95;
+              while (key < 0)
+                    key += 95;
                 string[] lines = File.ReadAllLines(config.defaultPath + filePath);
                 string[] results = new string[lines.Length];
                 for (int j = 0; j < lines.Length; j++)
@@ -269,7 +272,7 @@ namespace TordaTia
                                 num += 95;
                             if (num >= 95)
                                 num -= 95;
-                            results[j] += alpha[num];
+                            results[j] += Array.IndexOf(alpha, currentCharacter) < 0 ? currentCharacter : alpha[num];
                         }
                     }
                 }
@@ -309,6 +312,8 @@ namespace TordaTia
                 {
                     while (key > 95)
                         key -= 95;
+                    while (key < 0)
+                        key += 95;
                     string[] lines = textInput.ToArray();
                     string[] results = new string[lines.Length];
                     for(int j = 0; j < lines.Length; j++)
@@ -330,7 +335,7 @@ namespace TordaTia
                                     num += 95;
                                 if (num >= 95)
                                     num -= 95;
-                                results[j] += alpha[num];
+                                results[j] += Array.IndexOf(alpha, currentCharacter) < 0 ? currentCharacter : alpha[num];
                             }
                         }
                     }
@@ -369,12 +374,14 @@ namespace TordaTia
             Console.Clear();
             Console.WriteLine("Are you sure that you want to modify the contents of this file? (yes/no)");
             string yesNo = Console.ReadLine();
-            if (yesNo.ToLower() == "no")
+            if (yesNo.ToLower() != "yes")
                 return;
             if (File.Exists(config.defaultPath + filePath))
             {
                 while (key > 95)
                     key -= 95;
+                while (key < 0)
+                    key += 95;
                 string[] lines = File.ReadAllLines(config.defaultPath + filePath);
                 string[] results = new string[lines.Length];
                 for (int j = 0; j < lines.Length; j++)
@@ -396,7 +403,7 @@ namespace TordaTia
                                 num += 95;
                             if (num >= 95)
                                 num -= 95;
-                            results[j] += alpha[num];
+                            results[j] += Array.IndexOf(alpha, currentCharacter) < 0 ? currentCharacter : alpha[num];
                         }
                     }
                 }
@@ -416,6 +423,8 @@ namespace TordaTia
             filePath = instance.config.defaultPath + filePath;
             while (key > 95)
                 key -= 95;
+            while (key < 0)
+                key += 95;
             if (File.Exists(filePath + ".crypt") | isTemp)
             {
                 string[] lines;
@@ -425,7 +434,18 @@ namespace TordaTia
                     BinaryFormatter formatter = new BinaryFormatter();
                     formatter.Binder = new AllowedTypesBinder();
                     FileStream stream = File.Open(filePath + ".crypt", FileMode.Open);
-                    CryptFile file = (CryptFile)formatter.Deserialize(stream);
+                    CryptFile file;
+                    try
+                    {
+                        file = (CryptFile)formatter.Deserialize(stream);
+                    }
+                    catch (Exception e) when (e is InvalidCastException || e is SerializationException)
+                    {
+                        stream.Close();
+                        Console.WriteLine("The encrypted file that you are trying to decrypt is not text. Please use D-image for an image file!");
+                        Console.ReadKey();
+                        return;
+                    }
                     stream.Close();
 
                     lines = file.lines;
@@ -470,7 +490,7 @@ namespace TordaTia
                                 num += 95;
                             if (num >= 95)
                                 num -= 95;
-                            results[j] += alpha[num];
+                            results[j] += Array.IndexOf(alpha, currentCharacter) < 0 ? currentCharacter : alpha[num];
                         }
                     }
                 }
@@ -585,7 +605,7 @@ namespace TordaTia
                     Console.WriteLine("'\\04 59AB()-_abcCDEF678GHI123NOPUVWXYZ`~!@#$JKLM%^&*defghijklmnopvwxyz=+{[]};QRST|\":,<qrstu>./?");
                     customAlpha = Console.ReadLine().ToCharArray();
 
-                    if (customAlpha.Length == 95)
+                    if (customAlpha.Length == 95 && new HashSet<char>(customAlpha).Count == 95)
                         break;
                 }
 

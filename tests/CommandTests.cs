@@ -51,12 +51,12 @@ namespace TordaTia.Tests
         [Fact]
         public void EncryptWritesACryptFileThatDecryptReadsBackWithItsKeyOnly()
         {
-            Run("encrypt.note", "first line", "second: line!", "/finish", "x", "7");
+            Run("encrypt.note", "first\tline", "second: line!", "/finish", "x", "7");
 
             Assert.True(File.Exists(InFolder("note.crypt")));
             string output = Run("decrypt.note.7", "decrypt.note.8", "decrypt.missing.7", "decrypt.note", "decrypt.note.x");
-            Assert.Contains("first line\nsecond: line!\n", output);
-            Assert.Contains("ehqrs4khmd\nrdbnm*|4khmd~\n", output);
+            Assert.Contains("first\tline\nsecond: line!\n", output);
+            Assert.Contains("ehqrs\tkhmd\nrdbnm*|4khmd~\n", output);
             Assert.Contains("No file with the path: missing", output);
             Assert.Contains("Incorrect Arguments: decrypt.path.key", output);
             Assert.Contains("The key must be an intager", output);
@@ -76,7 +76,7 @@ namespace TordaTia.Tests
         public void AlphabetsAreCreatedLoadedAndReset()
         {
             string reversed = @"?/.>utsrq<,"":|TSRQ;}][{+=zyxwvponmlkjihgfed*&^%MLKJ$#@!~`ZYXWVUPON321IHG876FEDCcba_-)(BA95 40\'";   // the default, backwards
-            Run("alpha.create.rnd.true", "Random", "alpha.create.back.false", "Backwards", "too short", reversed);
+            Run("alpha.create.rnd.true", "Random", "alpha.create.back.false", "Backwards", "too short", "/" + reversed.Substring(1), reversed);
             Assert.True(File.Exists(InFolder("rnd.alpha")));
 
             string random = Run("alpha.load.rnd", "E-string", "Hello World", "/finish", "5");
@@ -88,7 +88,7 @@ namespace TordaTia.Tests
             Assert.Contains("F%ggj?Nj:gM\n", backwards);
             Assert.Contains(DefaultHello + "\n", backwards);
 
-            string errors = Run("alpha.load.missing", "alpha.create.x", "alpha.other", "");
+            string errors = Run("alpha.load.missing", "alpha.create.x.yes", "alpha.create.x", "alpha.other", "");
             Assert.Contains("File not found.", errors);
             Assert.Contains("Incorrect Arguments: alpha.create/load/reset", errors);
             Assert.Contains("Only use create, load or reset", errors);
@@ -97,16 +97,16 @@ namespace TordaTia.Tests
         [Fact]
         public void FilesAreRewrittenInPlaceAndBack()
         {
-            File.WriteAllText(InFolder("doc.txt"), "alpha one\nline two\n");
+            File.WriteAllText(InFolder("doc.txt"), "alpha\tone\nline tw\u00f6\n");
 
             Run("E-file.doc>txt.12", "yes");
-            Assert.Equal("I{;yIC}]v\n{z]vC9R}\n", File.ReadAllText(InFolder("doc.txt")));
+            Assert.Equal("I{;yI\t}]v\n{z]vC9R\u00f6\n", File.ReadAllText(InFolder("doc.txt")));
 
             Run("D-file.doc>txt.12", "no");
-            Assert.Equal("I{;yIC}]v\n{z]vC9R}\n", File.ReadAllText(InFolder("doc.txt")));
+            Assert.Equal("I{;yI\t}]v\n{z]vC9R\u00f6\n", File.ReadAllText(InFolder("doc.txt")));
 
             string output = Run("D-file.doc>txt.12", "yes", "E-file.doc.12", "E-file.none>txt.12", "yes", "D-file.doc>txt.k");
-            Assert.Equal("alpha one\nline two\n", File.ReadAllText(InFolder("doc.txt")));
+            Assert.Equal("alpha\tone\nline tw\u00f6\n", File.ReadAllText(InFolder("doc.txt")));
             Assert.Contains("has been successfully decrypted", output);
             Assert.Contains("Incorrect Arguments: E-file.path.key", output);
             Assert.Contains("File not found", output);
@@ -125,10 +125,11 @@ namespace TordaTia.Tests
             Run("E-image.pic>png.sealed.4", "Holiday", "no");
             Assert.True(File.Exists(InFolder("sealed.crypt")));
 
-            string output = Run("D-image.sealed.back.3", "no", "D-image.sealed.back.4", "no", "", "encrypt.text", "a", "/finish", "1", "D-image.text.other.1", "no");
+            string output = Run("D-image.sealed.back.3", "no", "D-image.sealed.back.4", "no", "", "encrypt.text", "a", "/finish", "1", "D-image.text.other.1", "no", "decrypt.sealed.4");
             Assert.Contains("Unusable Byte Array", output);
             Assert.Contains("Holiday Image at: sealed  has been successfully decrypted", output);
             Assert.Contains("is not an image", output);
+            Assert.Contains("is not text", output);
             using (Bitmap back = new Bitmap(InFolder("back.png")))
             {
                 Assert.Equal(new Size(3, 2), back.Size);
