@@ -257,16 +257,13 @@ namespace TordaTia
                 {
                     char currentCharacter = '0';
 
-                    lines[j] = lines[j];
-
                     for (int x = 0; x < alpha.Length; x++)
                     {
                         results[j] = "";
                         string line = lines[j];
                         for (int i = 0; i < line.Length; i++)
                         {
-                            char a = line[i];
-                            currentCharacter = a;
+                            currentCharacter = line[i];
                             int num = Array.IndexOf(alpha, currentCharacter) + key;
                             if (num <= 0)
                                 num += 95;
@@ -320,16 +317,13 @@ namespace TordaTia
                     {
                         char currentCharacter = '0';
 
-                        lines[j] = lines[j];
-
                         for (int x = 0; x < alpha.Length; x++)
                         {
                             results[j] = "";
                             string line = lines[j];
                             for (int i = 0; i < line.Length; i++)
                             {
-                                char a = line[i];
-                                currentCharacter = a;
+                                currentCharacter = line[i];
                                 int num = Array.IndexOf(alpha, currentCharacter) + key;
                                 if (num <= 0)
                                     num += 95;
@@ -388,16 +382,13 @@ namespace TordaTia
                 {
                     char currentCharacter = '0';
 
-                    lines[j] = lines[j];
-
                     for (int x = 0; x < alpha.Length; x++)
                     {
                         results[j] = "";
                         string line = lines[j];
                         for (int i = 0; i < line.Length; i++)
                         {
-                            char a = line[i];
-                            currentCharacter = a;
+                            currentCharacter = line[i];
                             int num = Array.IndexOf(alpha, currentCharacter) - key;
                             if (num <= 0)
                                 num += 95;
@@ -475,16 +466,13 @@ namespace TordaTia
                 {
                     char currentCharacter = '0';
 
-                    lines[j] = lines[j];
-
                     for (int x = 0; x < alpha.Length; x++)
                     {
                         results[j] = "";
                         string line = lines[j];
                         for (int i = 0; i < line.Length; i++)
                         {
-                            char a = line[i];
-                            currentCharacter = a;
+                            currentCharacter = line[i];
                             int num = Array.IndexOf(alpha, currentCharacter) - key;
                             if (num <= 0)
                                 num += 95;
@@ -581,11 +569,10 @@ namespace TordaTia
             char[] customAlpha = new char[95];
             if (rand)
             {
-                char[] ch = defaultAlpha;
                 List<char> chars = new List<char>();
                 List<char> ran = new List<char>();
-                for (int i = 0; i < ch.Length; i++)
-                    chars.Add(ch[i]);
+                for (int i = 0; i < defaultAlpha.Length; i++)
+                    chars.Add(defaultAlpha[i]);
                 RandomNumberGenerator r = RandomNumberGenerator.Create();
                 for(int i = 0; i < defaultAlpha.Length; i++)
                 {
