@@ -53,28 +53,28 @@ namespace TordaTia
                 Console.Clear();
                 Console.WriteLine("Default Path:    " + currentConfig.defaultPath);
                 Console.WriteLine("Default Alphabet:    " + (currentConfig.defaultAlphabet == null ? "" : currentConfig.defaultAlphabet.name));
-                string[] line = Console.ReadLine().Split('.');
+                string[] flags = Console.ReadLine().Split('.');
 
                 try
                 {
-                    if (line[0] == "defaultpath")
+                    if (flags[0] == "defaultpath")
                     {
-                        if (line[1] == "reset")
+                        if (flags[1] == "reset")
                             currentConfig.defaultPath = "";
                         else
-                            currentConfig.defaultPath = line[1] + Path.DirectorySeparatorChar;
+                            currentConfig.defaultPath = flags[1] + Path.DirectorySeparatorChar;
                     }
-                    else if (line[0] == "alpha")
+                    else if (flags[0] == "alpha")
                     {
-                        if (line[1] == "reset")
+                        if (flags[1] == "reset")
                             currentConfig.defaultAlphabet = null;
                         else 
                         { 
-                            if (File.Exists(currentConfig.defaultPath + line[1] + ".alpha"))
+                            if (File.Exists(currentConfig.defaultPath + flags[1] + ".alpha"))
                             {
                                 BinaryFormatter formatter = new BinaryFormatter();
                                 formatter.Binder = new AllowedTypesBinder();
-                                FileStream stream = File.Open(currentConfig.defaultPath + line[1] + ".alpha", FileMode.Open);
+                                FileStream stream = File.Open(currentConfig.defaultPath + flags[1] + ".alpha", FileMode.Open);
                                 currentConfig.defaultAlphabet = (AlphaFile)formatter.Deserialize(stream);
                                 stream.Close();
                             }
@@ -85,7 +85,7 @@ namespace TordaTia
                             }
                         }
                     }
-                    else if (line[0] == "help")
+                    else if (flags[0] == "help")
                     {
                         Console.ForegroundColor = ConsoleColor.DarkGray;
                         Console.WriteLine("");
@@ -96,7 +96,7 @@ namespace TordaTia
                         Console.ResetColor();
                         Console.ReadKey();
                     }
-                    else if (line[0] == "exit")
+                    else if (flags[0] == "exit")
                     {
                         break;
                     }
@@ -108,9 +108,9 @@ namespace TordaTia
                 }
                 catch (IndexOutOfRangeException)
                 {
-                    if (line[0] == "defaultpath")
+                    if (flags[0] == "defaultpath")
                         Console.WriteLine("Incorrect Arguments: defaultpath.path/reset");
-                    else if (line[0] == "alpha")
+                    else if (flags[0] == "alpha")
                         Console.WriteLine("Incorrect Arguments: alpha.path/reset");
                     Console.ReadKey();
                 }

@@ -87,9 +87,9 @@ namespace TordaTia
                     }
                     else if (flags[0] == "D-string")
                     {
-                        int key2;
-                        if (int.TryParse(flags[1], out key2))
-                            instance.Decrypt("", key2, true);
+                        int key;
+                        if (int.TryParse(flags[1], out key))
+                            instance.Decrypt("", key, true);
                         else
                         {
                             Console.WriteLine("The key must be an intager");
@@ -534,10 +534,10 @@ namespace TordaTia
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.Binder = new AllowedTypesBinder();
                 FileStream stream = File.Open(path + ".alpha", FileMode.Open);
-                AlphaFile alpha = (AlphaFile)formatter.Deserialize(stream);
-                this.alpha = alpha.customAlpha;
+                AlphaFile file = (AlphaFile)formatter.Deserialize(stream);
+                this.alpha = file.customAlpha;
                 stream.Close();
-                Console.WriteLine(alpha.name + " Alphabet file found and loaded. Use alpha.reset to return to the default!");
+                Console.WriteLine(file.name + " Alphabet file found and loaded. Use alpha.reset to return to the default!");
                 Console.ReadKey();
             }
             else
