@@ -264,12 +264,13 @@ namespace TordaTia
                         for (int i = 0; i < line.Length; i++)
                         {
                             currentCharacter = line[i];
-                            int num = Array.IndexOf(alpha, currentCharacter) + key;
+                            int index = Array.IndexOf(alpha, currentCharacter);
+                            int num = index + key;
                             if (num <= 0)
                                 num += 95;
                             if (num >= 95)
                                 num -= 95;
-                            results[j] += Array.IndexOf(alpha, currentCharacter) < 0 ? currentCharacter : alpha[num];
+                            results[j] += index < 0 ? currentCharacter : alpha[num];
                         }
                     }
                 }
@@ -324,12 +325,13 @@ namespace TordaTia
                             for (int i = 0; i < line.Length; i++)
                             {
                                 currentCharacter = line[i];
-                                int num = Array.IndexOf(alpha, currentCharacter) + key;
+                                int index = Array.IndexOf(alpha, currentCharacter);
+                                int num = index + key;
                                 if (num <= 0)
                                     num += 95;
                                 if (num >= 95)
                                     num -= 95;
-                                results[j] += Array.IndexOf(alpha, currentCharacter) < 0 ? currentCharacter : alpha[num];
+                                results[j] += index < 0 ? currentCharacter : alpha[num];
                             }
                         }
                     }
@@ -389,12 +391,13 @@ namespace TordaTia
                         for (int i = 0; i < line.Length; i++)
                         {
                             currentCharacter = line[i];
-                            int num = Array.IndexOf(alpha, currentCharacter) - key;
+                            int index = Array.IndexOf(alpha, currentCharacter);
+                            int num = index - key;
                             if (num <= 0)
                                 num += 95;
                             if (num >= 95)
                                 num -= 95;
-                            results[j] += Array.IndexOf(alpha, currentCharacter) < 0 ? currentCharacter : alpha[num];
+                            results[j] += index < 0 ? currentCharacter : alpha[num];
                         }
                     }
                 }
@@ -473,12 +476,13 @@ namespace TordaTia
                         for (int i = 0; i < line.Length; i++)
                         {
                             currentCharacter = line[i];
-                            int num = Array.IndexOf(alpha, currentCharacter) - key;
+                            int index = Array.IndexOf(alpha, currentCharacter);
+                            int num = index - key;
                             if (num <= 0)
                                 num += 95;
                             if (num >= 95)
                                 num -= 95;
-                            results[j] += Array.IndexOf(alpha, currentCharacter) < 0 ? currentCharacter : alpha[num];
+                            results[j] += index < 0 ? currentCharacter : alpha[num];
                         }
                     }
                 }
